@@ -1,0 +1,13 @@
+using UnityEngine;
+
+static class GameObjectExtensions {
+	/// <summary>
+	/// Sets the layer on the object and every descendant, depth first.
+	/// </summary>
+	public static void SetLayerRecursively(this GameObject obj, int layer) {
+		obj.layer = layer;
+		foreach (Transform child in obj.transform) {
+			SetLayerRecursively(child.gameObject, layer);
+		}
+	}
+}

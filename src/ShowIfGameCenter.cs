@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShowIfGameCenter : MonoBehaviour
+{
+	void Awake ()
+	{
+		// Always disabled on wake.
+		gameObject.SetActive(false);
+	}
+}
