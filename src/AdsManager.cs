@@ -54,6 +54,7 @@ public class AdsManager : MonoBehaviour {
             // else branch.
             nextAd = DateTime.Now.AddSeconds(PlayerPrefs.GetInt(SECONDS_BETWEEN_ADS));
             adsShown++;
+            if (OnShowAd != null) OnShowAd();
             AdMob.displayInterstital();
             FlurryAnalytics.logEvent("ShowAd");
         } else {

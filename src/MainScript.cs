@@ -79,6 +79,7 @@ public class MainScript : MonoBehaviour, IPointerDownHandler {
 		while (ammo > targetAmmo) {
 			_ammo --;
 		}
+		AmmoLabel.instance.Refresh (_ammo);
 		for (int a = 0; a < ammoList.Length; a ++) {
 			ammoList[a].gameObject.SetActive (a < _ammo);
 			if (weaponType > 0)

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LeftDoor : WallScript
+{
+	public static LeftDoor instance;
+
+	void Awake()
+	{
+		instance = this;	
+	}
+}

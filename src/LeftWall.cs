@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LeftWall : WallScript
+{
+	public static LeftWall instance;
+
+	void Awake()
+	{
+		instance = this;	
+	}
+}
