@@ -11,7 +11,13 @@ namespace UnityEngine
     public class Object
     {
         internal int id = EngineHost.NextId();
-        public string name { get; set; } = "";
+        string _name = "";
+        // A component's name is its object's name.
+        public string name
+        {
+            get => this is Component c && c.go != null ? c.go.name : _name;
+            set { if (this is Component c && c.go != null) c.go.name = value; else _name = value; }
+        }
 
         public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original);
         public override string ToString() => name;
@@ -51,6 +57,7 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public int layer { get; set; }
         public bool activeSelf { get; private set; } = true;
+        internal bool alive = true;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
@@ -214,8 +221,11 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
+            {
+                go.alive = false;
                 foreach (Component c in go.components)
                     if (c is MonoBehaviour mb && mb.onEnabled) { mb.onEnabled = false; mb.Send("OnDisable"); }
+            }
             objects.Clear(); invokes.Clear(); routines.Clear(); touching.Clear(); log.Clear();
             Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1; Time.frameCount = 0;
             realTime = 0; quitRequested = false; errors = 0;
@@ -258,7 +268,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Refresh(GameObject root)
         {
-            if (!objects.Contains(root)) return;
+            if (!root.alive) return;
             foreach (MonoBehaviour mb in Behaviours(root))
             {
                 bool active = mb.gameObject.activeInHierarchy;
@@ -330,7 +340,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        static bool Live(MonoBehaviour mb) => mb.enabled && mb.gameObject.activeInHierarchy && objects.Contains(mb.gameObject);
+        static bool Live(MonoBehaviour mb) => mb.enabled && mb.gameObject.activeInHierarchy && mb.gameObject.alive;
 
         /// <summary>OnTriggerEnter2D goes to both objects when two box colliders start to overlap in x and y.</summary>
         static void CheckTriggers()
