@@ -26,6 +26,8 @@ public class Game
         PlayerPrefs.path = string.IsNullOrEmpty(prefsPath) ? null : prefsPath;
         UnityEngine.Random.InitState(seed);
         Scene.Build();
+        // The first frame runs before the player can touch anything.
+        EngineHost.Frame(Step);
     }
 
     /// <summary>Runs one typed command.</summary>
