@@ -385,7 +385,12 @@ public static class Scene
     static Sprite[] Sprites(int n) => Enumerable.Repeat(blank, n).ToArray();
     static AudioClip Clip(string name) => AudioClip.Create(name, 44100, 1, 44100, false);
     static AudioClip[] Clips(string name, int n) => Enumerable.Range(0, n).Select(i => Clip(name + i)).ToArray();
-    static AudioSource Src(GameObject go) => Add<AudioSource>(go);
+    static AudioSource Src(GameObject go)
+    {
+        var source = Add<AudioSource>(go);
+        source.clip = Clip("sound");
+        return source;
+    }
     static AudioSource[] Sources(GameObject go, int n) => Enumerable.Range(0, n).Select(i => Src(go)).ToArray();
     static AudioMixerSnapshot Snap(string name) => new AudioMixerSnapshot { name = name };
 

@@ -27,13 +27,13 @@ public static class Play
         foreach (string command in commands) game.Run(command);
     }
 
-    /// <summary>Runs frames until the condition holds; fails after max seconds of game time.</summary>
+    /// <summary>Runs frames until the condition holds; fails after max seconds.</summary>
     public static void Until(this Game game, Func<bool> condition, float max = 60)
     {
         for (float t = 0; !condition(); t += Game.Step)
         {
             Assert.True(t < max, "timed out");
-            game.Wait(Game.Step);
+            EngineHost.Frame(Game.Step);
         }
     }
 
