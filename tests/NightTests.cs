@@ -139,6 +139,7 @@ public class NightTests
         Assert.InRange(Main.ammo, 1, 11);
         game.Until(() => Main.state == MainScript.State.running);
         Assert.Equal(12, Main.ammo);
+        Assert.Equal("12", AmmoLabel.instance.label.text);
         Zombie target = game.FrontRow()[0];
         game.Hold(target);
         game.Wait(0.2f);
@@ -278,8 +279,11 @@ public class NightTests
         Game game = Play.FirstNight();
         game.Until(() => Main.state == MainScript.State.gameover, 60);
         Assert.Equal(Clerk.State.dead, Clerk.instance.state);
-        Assert.Single(Play.Zombies(), z => z.state == Zombie.State.jumping || z.GetComponent<Animator>().currentState == "JumpState");
+        Assert.Single(Play.Zombies(), z => z.state == Zombie.State.jumping);
+        // The others fake a jump; the run ends once.
+        game.Until(() => Play.Zombies().Any(z => z.GetComponent<Animator>().currentState == "FakeJumpState"));
         game.Wait(3.5f);
+        Assert.Single(EngineHost.log, "[leaderboard] best_nights 0");
         Assert.True(GameOverScreen.instance.isShowing);
         Assert.True(PayCheckScreen.instance.isShowing);
         game.Do("press video");
@@ -388,6 +392,10 @@ public class NightTests
     {
         Game game = ArmedNight(1);
         Assert.All(Main.rightWagons, w => Assert.InRange(w.targetPos.x, 70 + 4 * 40 - 15, 70 + 4 * 40 + 12));
+        // The carts wear a palette: their blank pixels took its colour.
+        var palettes = Main.leftWagons[0].GetComponent<PaletteSwapper>().palettes.Where(c => c.cachedTexture != null).ToList();
+        Assert.NotEmpty(palettes);
+        Assert.All(palettes, c => Assert.Equal(c.toColors[0], c.cachedTexture.GetPixels()[0]));
         Zombie target = game.FrontRow()[0];
         game.Hold(target);
         game.Wait(0.3f);

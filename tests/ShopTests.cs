@@ -142,6 +142,9 @@ public class ShopTests
         StatsManager.instance.removedAds = false;
         WaveOverScreen.instance.Show();
         Assert.True(Play.Logged("[ad] interstitial shown"));
+        // The sound goes off for the ad and the game's mix comes back after it.
+        Assert.True(Play.Logged("[mixer] noSound"));
+        Assert.Equal("game", UnityEngine.Audio.AudioMixerSnapshot.current.name);
         Play.Clean();
     }
 }
