@@ -387,7 +387,7 @@ namespace UnityEngine
         {
             GameObject src = original is Component oc ? oc.gameObject : (GameObject)original;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            List<GameObject> made = new List<GameObject>();
+            List<(Component from, Component to)> pairs = new List<(Component, Component)>();
             GameObject Copy(GameObject g, Transform parent)
             {
                 GameObject c = new GameObject(g.name, g.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
@@ -395,34 +395,26 @@ namespace UnityEngine
                 if (!g.activeSelf || g == src) c.SetActiveQuiet(false);
                 map[g] = c;
                 map[g.transform] = c.transform;
-                made.Add(c);
+                pairs.Add((g.transform, c.transform));
                 if (parent != null) { c.transform.parent_ = parent; parent.children.Add(c.transform); }
                 foreach (Component comp in g.components)
-                    if (!(comp is Transform)) map[comp] = c.Attach((Component)Activator.CreateInstance(comp.GetType(), true));
+                    if (!(comp is Transform))
+                    {
+                        map[comp] = c.Attach((Component)Activator.CreateInstance(comp.GetType(), true));
+                        pairs.Add((comp, (Component)map[comp]));
+                    }
                 foreach (Transform child in g.transform.children) Copy(child.gameObject, c.transform);
                 return c;
             }
             GameObject root = Copy(src, null);
             root.name = src.name + "(Clone)";
-            foreach (GameObject g in made)
-                foreach (Component c in g.components)
-                {
-                    Component from = (Component)(c is Transform ? null : MapBack(map, c));
-                    if (c is Transform t) t.CopyLocal(MapBackTransform(map, t));
-                    else CopyFields(from, c, map);
-                }
+            foreach ((Component from, Component to) in pairs)
+                if (to is Transform t) t.CopyLocal((Transform)from);
+                else CopyFields(from, to, map);
             root.SetActiveQuiet(src.activeSelf);
             Refresh(root);
             return map[original];
         }
-
-        static Object MapBack(Dictionary<Object, Object> map, Object copy)
-        {
-            foreach (KeyValuePair<Object, Object> kv in map) if (kv.Value == copy) return kv.Key;
-            return null;
-        }
-
-        static Transform MapBackTransform(Dictionary<Object, Object> map, Transform copy) => (Transform)MapBack(map, copy);
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
