@@ -104,7 +104,7 @@ public class Game
         var move = button.go.GetComponent<MoveButton>();
         var data = new PointerEventData();
         move.OnPointerDown(data);
-        Guard(button.handler);
+        EngineHost.Guard(button.handler);
         move.OnPointerUp(data);
         EngineHost.Frame(Step);
     }
@@ -114,22 +114,11 @@ public class Game
     {
         InputField f = MainScript.instance.inputFields[field];
         f.text = value;
-        Guard(() =>
+        EngineHost.Guard(() =>
         {
             if (field == 0) MainScript.instance.SetStartLevel(f);
             else MainScript.instance.SetTimeScale(f);
         });
-    }
-
-    /// <summary>As Unity does for a handler: an exception is logged and the game goes on.</summary>
-    static void Guard(Action action)
-    {
-        try { action(); }
-        catch (Exception e)
-        {
-            EngineHost.errors++;
-            EngineHost.Log("[exception] " + e.GetType().Name + ": " + e.Message);
-        }
     }
 
     /// <summary>What the screen shows: state, open screens, texts, ammo and money, the clerk, the zombies, the rack, the mix.</summary>

@@ -25,12 +25,6 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions options)
         {
-            if (!isInitialized)
-            {
-                EngineHost.Log("[ads] video " + placementId + " failed: not initialized");
-                options?.resultCallback?.Invoke(ShowResult.Failed);
-                return;
-            }
             EngineHost.Log("[ads] video " + placementId + " watched");
             options?.resultCallback?.Invoke(ShowResult.Finished);
         }

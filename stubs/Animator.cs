@@ -7,8 +7,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public float normalizedTime;
-        public int shortNameHash;
-        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
 
     public class Animator : Behaviour
@@ -26,7 +24,6 @@ namespace UnityEngine
         float time;
         bool finished;
         public string currentState { get; private set; }
-        public string lastTrigger { get; private set; }
 
         /// <summary>Gives the animator a state: its length, whether it loops, the float parameter that scales its speed, and its events.</summary>
         public void AddClip(string state, float length, bool loop = false, string speedParameter = null, params (float time, string method)[] events)
@@ -68,11 +65,11 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             foreach (string state in clips.Keys)
-                if (StringToHash(state) == id) { lastTrigger = state; Play(state, 0, 0); return; }
+                if (StringToHash(state) == id) { Play(state, 0, 0); return; }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo { normalizedTime = time, shortNameHash = StringToHash(currentState ?? "") };
+            new AnimatorStateInfo { normalizedTime = time };
 
         internal void Advance(float deltaTime)
         {
@@ -107,7 +104,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 

@@ -1,23 +1,12 @@
 // Stand-in for Unity's audio types: clips with a length, sources that play on the game clock, and mixer snapshots; no sound is made.
-using System;
-
 namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples;
-        public int channels;
-        public int frequency;
+        public float length;
 
-        public float length => frequency > 0 ? samples / (float)frequency : 0f;
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            if (lengthSamples < 0) throw new ArgumentException("lengthSamples must not be negative");
-            if (channels < 1) throw new ArgumentException("channels must be at least 1");
-            if (frequency < 1) throw new ArgumentException("frequency must be at least 1");
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
-        }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, length = lengthSamples / (float)frequency };
     }
 
     public static class AudioSettings
@@ -28,39 +17,13 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public bool loop;
-
-        float _pitch = 1f;
+        public float pitch = 1f;
         bool playing;
-        // The dsp time at which the clip's start would have played at the current pitch.
         double startTime;
 
-        public float pitch
-        {
-            get => _pitch;
-            set
-            {
-                // Keeps the part already played, so a pitch change only affects what is left.
-                double now = AudioSettings.dspTime;
-                if (playing && now > startTime)
-                {
-                    double played = (now - startTime) * Rate(_pitch);
-                    startTime = now - played / Rate(value);
-                }
-                _pitch = value;
-            }
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                if (!playing || clip == null) return false;
-                if (loop) return true;
-                return AudioSettings.dspTime < startTime + clip.length / Rate(_pitch);
-            }
-        }
+        /// <summary>From Play (or a scheduled start) until the clip's length, at its pitch, has passed.</summary>
+        public bool isPlaying => playing && clip != null
+            && AudioSettings.dspTime < startTime + clip.length / (pitch > 0 ? pitch : 1);
 
         public void Play() => PlayScheduled(AudioSettings.dspTime);
 
@@ -71,8 +34,6 @@ namespace UnityEngine
         }
 
         public void Stop() => playing = false;
-
-        static double Rate(float p) => p > 0f ? p : 1.0;
     }
 }
 

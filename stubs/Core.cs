@@ -59,7 +59,6 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         internal bool alive = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -130,10 +129,7 @@ namespace UnityEngine
             if (!messages.TryGetValue(method, out Action a))
             {
                 MethodInfo m = EngineHost.FindMethod(GetType(), method, 0);
-                if (m == null && EngineHost.FindMethod(GetType(), method, 1) is MethodInfo m1)
-                    a = () => m1.Invoke(this, new object[] { null });
-                else
-                    a = m == null ? null : (Action)Delegate.CreateDelegate(typeof(Action), this, m);
+                a = m == null ? null : (Action)Delegate.CreateDelegate(typeof(Action), this, m);
                 messages[method] = a;
             }
             if (a == null) return false;
@@ -144,7 +140,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Timer { owner = this, method = methodName, due = Time.time + time, seq = EngineHost.NextId() });
         public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(t => t.owner == this && t.method == methodName);
         public void CancelInvoke() => EngineHost.invokes.RemoveAll(t => t.owner == this);
-        public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(t => t.owner == this && t.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartRoutine(this, null, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -155,7 +150,6 @@ namespace UnityEngine
             return EngineHost.StartRoutine(this, methodName, routine);
         }
         public void StopCoroutine(string methodName) => EngineHost.routines.RemoveAll(r => r.owner == this && r.name == methodName);
-        public void StopAllCoroutines() => EngineHost.routines.RemoveAll(r => r.owner == this);
     }
 
     public class YieldInstruction { }
@@ -171,7 +165,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
     }
@@ -206,7 +199,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs game code as Unity does: an exception is logged and the game goes on.</summary>
-        internal static void Guard(Action a)
+        public static void Guard(Action a)
         {
             try { a(); }
             catch (Exception e)
@@ -309,7 +302,6 @@ namespace UnityEngine
         public static void Frame(float step)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = step;
             Time.deltaTime = step * Time.timeScale;
             Time.time += Time.deltaTime;
             realTime += step;

@@ -33,7 +33,7 @@ namespace UnityEngine
         }
     }
 
-    // Keys hold an int, a float or a string. The file has one key a line: a type letter (i, f, s),
+    // Keys hold an int or a string. The file has one key a line: a type letter (i, s),
     // a tab, the escaped key, a tab, the escaped value; backslash, tab, CR and LF are escaped.
     public static class PlayerPrefs
     {
@@ -54,17 +54,11 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) =>
             values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") =>
             values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
         public static void SetInt(string key, int value) => values[Key(key)] = value;
-        public static void SetFloat(string key, float value) => values[Key(key)] = value;
         public static void SetString(string key, string value) => values[Key(key)] = value ?? "";
-        public static bool HasKey(string key) => key != null && values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (key != null) values.Remove(key); }
         public static void DeleteAll() => values.Clear();
 
         public static void Save()
@@ -77,7 +71,6 @@ namespace UnityEngine
                 switch (pair.Value)
                 {
                     case int i: type = "i"; text = i.ToString(CultureInfo.InvariantCulture); break;
-                    case float f: type = "f"; text = f.ToString("R", CultureInfo.InvariantCulture); break;
                     default: type = "s"; text = (string)pair.Value; break;
                 }
                 sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(text)).Append('\n');
@@ -100,9 +93,6 @@ namespace UnityEngine
                 {
                     case "i":
                         if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) values[key] = i;
-                        break;
-                    case "f":
-                        if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) values[key] = f;
                         break;
                     case "s":
                         values[key] = text;
@@ -142,11 +132,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public readonly Type[] requiredTypes;
-
-        public RequireComponent(Type requiredComponent) { requiredTypes = new[] { requiredComponent }; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { requiredTypes = new[] { requiredComponent, requiredComponent2 }; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { requiredTypes = new[] { requiredComponent, requiredComponent2, requiredComponent3 }; }
+        public RequireComponent(Type requiredComponent) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true)]

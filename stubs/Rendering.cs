@@ -36,7 +36,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height)
         {
-            if (width < 1 || height < 1) throw new ArgumentException("a texture needs a width and height of at least 1");
             this.width = width;
             this.height = height;
             pixels = new Color[width * height];
@@ -47,8 +46,6 @@ namespace UnityEngine
 
         public void SetPixels(Color[] colors)
         {
-            if (colors == null || colors.Length < pixels.Length)
-                throw new ArgumentException("SetPixels needs width * height colours");
             Array.Copy(colors, pixels, pixels.Length);
         }
 
@@ -60,12 +57,10 @@ namespace UnityEngine
     {
         public Texture2D texture;
         public Rect rect;
-        public Vector2 pivot;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            if (texture == null) throw new ArgumentNullException(nameof(texture));
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite { texture = texture, rect = rect };
         }
     }
 
@@ -77,15 +72,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => colors[name] = value;
         public void SetTexture(string name, Texture value) => textures[name] = value;
         public void AddTexture(string name, Texture value) => textures[name] = value;
-        public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default(Color);
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture t) ? t : null;
-        public bool isEmpty => colors.Count == 0 && textures.Count == 0;
-
-        public void Clear()
-        {
-            colors.Clear();
-            textures.Clear();
-        }
     }
 
     public class Renderer : Component
@@ -103,12 +89,6 @@ namespace UnityEngine
         {
             blockColors = block == null ? new Dictionary<string, Color>() : new Dictionary<string, Color>(block.colors);
             blockTextures = block == null ? new Dictionary<string, Texture>() : new Dictionary<string, Texture>(block.textures);
-        }
-
-        public void GetPropertyBlock(MaterialPropertyBlock block)
-        {
-            block.colors = new Dictionary<string, Color>(blockColors);
-            block.textures = new Dictionary<string, Texture>(blockTextures);
         }
     }
 
@@ -144,78 +124,41 @@ namespace UnityEngine
 
     public class Gradient
     {
-        GradientColorKey[] _colorKeys = new GradientColorKey[0];
-        GradientAlphaKey[] _alphaKeys = new GradientAlphaKey[0];
-
-        public GradientColorKey[] colorKeys
-        {
-            get => (GradientColorKey[])_colorKeys.Clone();
-            set => _colorKeys = Sorted(value, k => k.time);
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => (GradientAlphaKey[])_alphaKeys.Clone();
-            set => _alphaKeys = Sorted(value, k => k.time);
-        }
+        GradientColorKey[] colorKeys = new GradientColorKey[0];
+        GradientAlphaKey[] alphaKeys = new GradientAlphaKey[0];
 
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
         {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
+            this.colorKeys = colorKeys.OrderBy(k => k.time).ToArray();
+            this.alphaKeys = alphaKeys.OrderBy(k => k.time).ToArray();
         }
 
+        /// <summary>Linear between the colour keys and between the alpha keys, clamped at both ends; white with no keys.</summary>
         public Color Evaluate(float time)
         {
-            float r = 1f, g = 1f, b = 1f, a = 1f;
-            if (_colorKeys.Length > 0)
-            {
-                int i = Segment(_colorKeys.Length, k => _colorKeys[k].time, time, out float f);
-                Color c0 = _colorKeys[i].color, c1 = _colorKeys[Math.Min(i + 1, _colorKeys.Length - 1)].color;
-                r = c0.r + (c1.r - c0.r) * f;
-                g = c0.g + (c1.g - c0.g) * f;
-                b = c0.b + (c1.b - c0.b) * f;
-            }
-            if (_alphaKeys.Length > 0)
-            {
-                int i = Segment(_alphaKeys.Length, k => _alphaKeys[k].time, time, out float f);
-                float a0 = _alphaKeys[i].alpha, a1 = _alphaKeys[Math.Min(i + 1, _alphaKeys.Length - 1)].alpha;
-                a = a0 + (a1 - a0) * f;
-            }
-            return new Color(r, g, b, a);
+            Color c = colorKeys.Length == 0 ? Color.white
+                : Between(colorKeys.Length, i => colorKeys[i].time, i => colorKeys[i].color, time);
+            if (alphaKeys.Length > 0)
+                c.a = Between(alphaKeys.Length, i => alphaKeys[i].time, i => new Color(0, 0, 0, alphaKeys[i].alpha), time).a;
+            return c;
         }
 
-        // The key at or before t and the fraction of the way to the next one; clamped at both ends.
-        static int Segment(int count, Func<int, float> timeOf, float t, out float fraction)
+        static Color Between(int count, Func<int, float> timeOf, Func<int, Color> valueOf, float t)
         {
-            fraction = 0f;
-            if (t <= timeOf(0)) return 0;
+            if (t <= timeOf(0)) return valueOf(0);
             for (int i = 0; i < count - 1; i++)
-            {
-                float t0 = timeOf(i), t1 = timeOf(i + 1);
-                if (t < t1)
-                {
-                    fraction = t1 > t0 ? (t - t0) / (t1 - t0) : 1f;
-                    return i;
-                }
-            }
-            return count - 1;
-        }
-
-        static T[] Sorted<T>(T[] keys, Func<T, float> timeOf)
-        {
-            return keys == null ? new T[0] : keys.OrderBy(timeOf).ToArray();
+                if (t < timeOf(i + 1))
+                    return Color.Lerp(valueOf(i), valueOf(i + 1), (t - timeOf(i)) / (timeOf(i + 1) - timeOf(i)));
+            return valueOf(count - 1);
         }
     }
 
     public class ParticleSystem : Component
     {
         public Color startColor = Color.white;
-        bool playing;
+        public bool isPlaying;
 
-        public bool isPlaying => playing;
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
+        public void Play() => isPlaying = true;
     }
 
     public static class Resources

@@ -19,7 +19,6 @@ namespace UnityEngine
         }
 
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Vector3 lossyScale => parent_ == null ? localScale : Vector3.Scale(parent_.lossyScale, localScale);
@@ -70,8 +69,6 @@ namespace UnityEngine
             parent_.children.Remove(this);
             parent_.children.Insert(Mathf.Clamp(index, 0, parent_.children.Count), this);
         }
-
-        public int GetSiblingIndex() => parent_ == null ? 0 : parent_.children.IndexOf(this);
 
         internal void CopyLocal(Transform from)
         {
