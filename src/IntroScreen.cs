@@ -9,10 +9,19 @@ public class IntroScreen : ScreenScript {
 	}
 
 	/// <summary>
-	/// The intro's button goes on to the tutorial or the night.
+	/// The doors open while the intro shows.
+	/// </summary>
+	public override void Show() {
+		base.Show();
+		MainScript.instance.OpenDoor();
+	}
+
+	/// <summary>
+	/// The intro's button closes the doors and goes on to the tutorial or the night.
 	/// </summary>
 	public void Close() {
 		Hide();
+		MainScript.instance.CloseDoor();
 		MainScript.instance.StartGameAfterIntro();
 	}
 }

@@ -90,7 +90,11 @@ public class TitleTests
         Assert.False(StartScreen.instance.isShowing);
         Assert.Equal(Clerk.State.intro, Clerk.instance.state);
         Assert.Equal(27, Clerk.instance.currentPos.x);
+        Assert.Equal("OpenDoor", Main.door1.currentState);
+        Assert.Equal("OpenDoor", Main.door2.currentState);
         game.Do("press intro");
+        Assert.Equal("CloseDoor", Main.door1.currentState);
+        Assert.Equal("CloseDoor", Main.door2.currentState);
         Assert.False(IntroScreen.instance.isShowing);
         Assert.True(TutorialScreen.instance.isShowing);
         TutorialScreen tut = TutorialScreen.instance;
