@@ -97,6 +97,7 @@ public class CleanerSript : MonoBehaviour {
     }
     void StartCleaningNow()
     {
+        CancelInvoke("Reset");
         Reset();
         isRunning = true;
         isStopping = false;

@@ -88,7 +88,7 @@ public class Clerk : MonoBehaviour {
             }
             float move = speed * Time.deltaTime * 120;
             // Clamps the step so the clerk never overshoots the target.
-            if (Mathf.Abs(move) > Mathf.Abs(delta)) move = delta;
+            if (Mathf.Abs(move) > Mathf.Abs(targetPos.x - currentPos.x)) move = targetPos.x - currentPos.x;
             currentPos.x += move;
         }
 
@@ -156,6 +156,7 @@ public class Clerk : MonoBehaviour {
     }
 
     public void NoAmmo(Vector2 aimPos) {
+        if (state == State.dead) return;
         state = State.aiming;
         // The clip arrays are indexed from weaponType - 1, so the equipped gun must be 1 or
         // greater.

@@ -106,6 +106,8 @@ public class FillRack : MonoBehaviour {
         if (MainScript.instance.state != MainScript.State.running) return;
         // The two racks alternate, and the count resets only when MainScript accepts the roll.
         if (MainScript.instance.AddRollRack(rackIndex % 2 == 0)) {
+            CancelInvoke("NewShirt");
+            while (shirts.Count > 0) NewShirt();
             racks[rackIndex].Move();
             rackIndex = 1 - rackIndex;
             racks[rackIndex].Reset();

@@ -100,15 +100,15 @@ public class MainScript : MonoBehaviour, IPointerDownHandler {
 	}
 
 	public void SetStartLevel (InputField field) {
-		// int.Parse throws on empty or non-numeric text, so the field must hold a number; the
-		// start level is clamped to at least 1.
-		startLevel = Mathf.Max (1, int.Parse (field.text));
+		// Empty or non-numeric text keeps the current start level; the start level is clamped to
+		// at least 1.
+		startLevel = int.TryParse (field.text, out int level) ? Mathf.Max (1, level) : startLevel;
 		field.text = startLevel.ToString();
 	}
 	
 	public void SetTimeScale (InputField field) {
 		// Floor of 0.1 keeps the game from being frozen or reversed by a zero or negative scale.
-		Time.timeScale = Mathf.Max (0.1f, float.Parse (field.text));
+		Time.timeScale = float.TryParse (field.text, out float scale) ? Mathf.Max (0.1f, scale) : Time.timeScale;
 		field.text = Time.timeScale.ToString();
 	}
 	
@@ -238,7 +238,7 @@ public class MainScript : MonoBehaviour, IPointerDownHandler {
 						row.Add (z);
 					List<Zombie> behind = FindBehind (z);
 					for (int b = 0; b < behind.Count; b ++) {
-						if (behind[b].isClickable && behind[b].fadeInAlpha == 1 && behind[b].index > 0 && behind[b].index < zombieMaxWidth && !row.Contains (behind[b]))
+						if (behind[b].isClickable && behind[b].fadeInAlpha == 1 && behind[b].index >= 0 && behind[b].index < zombieMaxWidth && !row.Contains (behind[b]))
 							row.Add (behind[b]);
 					}
 					// Ends the row loop after the first hit, so each column gives at most one
@@ -363,9 +363,8 @@ public class MainScript : MonoBehaviour, IPointerDownHandler {
 	void GetAim () {
 		if (Input.GetMouseButton(0) || Input.touches.Length > 0) {
 			aimTime += Time.deltaTime;
-			// Mouse-only input has no touches, so indexing the last touch here relies on a touch
-			// being present.
-			Vector2 clickPos = Camera.main.ScreenToWorldPoint(Input.touches[Input.touches.Length-1].position);
+			// Mouse-only input has no touches, so the mouse position is used then.
+			Vector2 clickPos = Camera.main.ScreenToWorldPoint(Input.touches.Length > 0 ? (Vector3)Input.touches[Input.touches.Length-1].position : Input.mousePosition);
 			if (isAiming) {
 				targetObject.position = clickPos;
 				aimPos = targetObject.localPosition;

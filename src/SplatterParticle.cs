@@ -52,6 +52,7 @@ public class SplatterParticle : PooledMonoBehaviour {
         move += shootOffset*shootSpeed;
         //
 		currentPos = transform.localPosition;
+        walls.Clear();
         walls.Add(RightDoor.instance);
         walls.Add(LeftDoor.instance); 
         walls.Add(RightWall.instance); 

@@ -314,7 +314,7 @@ public class StatsManager : MonoBehaviour {
         bonusQueTotal += bonusQueTime;
         earnings += bonus;
         ScoreLabel.instance.Refresh();
-        Invoke("BonusDone", bonusQueTime);
+        Invoke("BonusDone", bonusQueTotal);
     }
     void BonusDone()
     {

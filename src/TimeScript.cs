@@ -77,7 +77,7 @@ public class TimeScript : MonoBehaviour {
 
 		// Always moves forward: from 270 to dusk at 360 is a 90 degree turn, but from 370 the
 		// target becomes 720.
-		if (targetAngle < startAngle) {
+		while (targetAngle < startAngle) {
 			targetAngle += 360;
 		}
 	}
@@ -90,7 +90,7 @@ public class TimeScript : MonoBehaviour {
 		startAngle = angle;
 		goTarget = true;
 
-		if (targetAngle < startAngle) {
+		while (targetAngle < startAngle) {
 			targetAngle += 360;
 		}
 	}
@@ -99,7 +99,7 @@ public class TimeScript : MonoBehaviour {
 	public void StartDay(float duration) {
 		// The morning sound plays only when the previous target was not already day, so repeated
 		// StartDay calls stay silent.
-		if (targetAngle != 270) {
+		if (targetAngle % 360 != 270) {
 			Invoke("Morning", 1f);
 		}
 
@@ -109,7 +109,7 @@ public class TimeScript : MonoBehaviour {
 		startAngle = angle;
 		goTarget = true;
 
-		if (targetAngle < startAngle) {
+		while (targetAngle < startAngle) {
 			targetAngle += 360;
 		}
 	}

@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         public static Touch[] touches { get; set; } = new Touch[0];
         public static bool[] mouseButtons = new bool[3];
+        public static Vector3 mousePosition { get; set; }
 
         public static bool GetMouseButton(int button) => mouseButtons[button];
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);

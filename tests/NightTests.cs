@@ -146,6 +146,16 @@ public class NightTests
         Assert.Equal(11, Main.ammo);
         Assert.Equal(1, Stats.shot);
         Assert.Equal(Zombie.State.dead, target.state);
+        // A mouse held with no touches aims and shoots as a finger does.
+        target = game.FrontRow()[0];
+        Input.mousePosition = new Vector3(target.currentPos.x, target.currentPos.y + 100);
+        Input.mouseButtons[0] = true;
+        game.Wait(0.5f);
+        Input.mouseButtons[0] = false;
+        game.Wait(0.2f);
+        Assert.Equal(10, Main.ammo);
+        Assert.Equal(Zombie.State.dead, target.state);
+        Play.Clean();
 
         // Shotgun: every zombie within 140 of the one aimed at.
         game = ArmedNight(2);
@@ -217,6 +227,11 @@ public class NightTests
         game.Do("press play");
         game.Until(() => Main.state == MainScript.State.running);
         Assert.Equal(2, Main.levelIndex);
+        // A start soon after a stop is not undone by the stop's pending reset.
+        CleanerSript.instance.StopCleaning();
+        CleanerSript.instance.StartCleaning();
+        game.Wait(4);
+        Assert.True(CleanerSript.instance.transform.localPosition.x < 600);
         Play.Clean();
     }
 
@@ -279,10 +294,15 @@ public class NightTests
         Game game = Play.FirstNight();
         game.Until(() => Main.state == MainScript.State.gameover, 60);
         Assert.Equal(Clerk.State.dead, Clerk.instance.state);
+        // An empty gun's click leaves the dead clerk dead; dawn turns the sky forward from any angle.
+        Clerk.instance.NoAmmo(Vector2.one);
+        Assert.Equal(Clerk.State.dead, Clerk.instance.state);
+        TimeScript.instance.angle = 720;
         Assert.Single(Play.Zombies(), z => z.state == Zombie.State.jumping);
         // The others fake a jump; the run ends once.
         game.Until(() => Play.Zombies().Any(z => z.GetComponent<Animator>().currentState == "FakeJumpState"));
         game.Wait(3.5f);
+        Assert.InRange(TimeScript.instance.angle, 720, 900);
         Assert.Single(EngineHost.log, "[leaderboard] best_nights 0");
         Assert.True(GameOverScreen.instance.isShowing);
         Assert.True(PayCheckScreen.instance.isShowing);
