@@ -645,8 +645,8 @@ public class MainScript : MonoBehaviour, IPointerDownHandler {
 				missingColors.RemoveAt(rand);
 			}
 			
-			int index2 = Random.Range(0, level.zombieTypes);
-			zombie.Init(index2, new Vector3 (startX * offset, 720, 720), index, row, attackOverride, colorIndex);
+			int zombieType = Random.Range(0, level.zombieTypes);
+			zombie.Init(zombieType, new Vector3 (startX * offset, 720, 720), index, row, attackOverride, colorIndex);
 			grid[index] = zombie;
 			zombieList.Add (zombie);
 			// Helper rows stop once every missing colour has been placed.
