@@ -77,20 +77,20 @@ public class RollRack : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D other)
 	{
-		Zombie info = other.transform.GetComponent<Zombie> ();
+		Zombie zombie = other.transform.GetComponent<Zombie> ();
 
-		if (info != null) {
+		if (zombie != null) {
 			// Skip zombies that are dead, jumping, still fading in, or more than 100 apart
 			// vertically after a 40 offset.
-			if (info.state == Zombie.State.dead || info.state == Zombie.State.jumping) {
+			if (zombie.state == Zombie.State.dead || zombie.state == Zombie.State.jumping) {
 				return;
 			}
 
-			if (info.fadeInAlpha < 1) {
+			if (zombie.fadeInAlpha < 1) {
 				return;
 			}
 
-			if (Mathf.Abs (info.currentPos.y + 40 - currentPos.y) > 100) {
+			if (Mathf.Abs (zombie.currentPos.y + 40 - currentPos.y) > 100) {
 				return;
 			}
 
@@ -102,7 +102,7 @@ public class RollRack : MonoBehaviour
 			}
 			firstHit = false;
 
-			info.Fall (isRight);
+			zombie.Fall (isRight);
 
 		}
 	}
