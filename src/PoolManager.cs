@@ -60,13 +60,13 @@ public class PoolManager : MonoBehaviour {
 					shownObject = shownObjects[index].list[0];
 					shownObjects[index].list.Remove(shownObject);
 				shownObjects[index].list.Add(shownObject);
-				var rb = shownObject.GetComponent<PooledMonoBehaviour>();
-				rb.isActive = false;
+				var poolObject = shownObject.GetComponent<PooledMonoBehaviour>();
+				poolObject.isActive = false;
 				return shownObject;
 				}
 
 			// Renamed to the prefab name so Hide can match it through prefabNames.
-			shownObject = Instantiate (prefabs [index]) as Transform;
+			shownObject = Instantiate (prefabs [index]);
 			shownObject.SetParent (parent);
 			shownObject.gameObject.name = prefabs [index].gameObject.name;
 			shownObject.localPosition = Vector3.zero;
@@ -122,8 +122,8 @@ public class PoolManager : MonoBehaviour {
 				shownObject.localScale = new Vector3 (3, 3, 3);
 				hiddenObjects [i].list.Add (shownObject);
 
-				var rb = shownObject.GetComponent<PooledMonoBehaviour> ();
-				rb.isActive = false;
+				var poolObject = shownObject.GetComponent<PooledMonoBehaviour> ();
+				poolObject.isActive = false;
 			}
 
 			// The shown list is replaced after the loop because removing while iterating would
