@@ -32,7 +32,7 @@ public static class RSMath
             }
             return a + 90;
         }
-        a = Mathf.Atan(1 * dy / dx) * 57.29578f;
+        a = Mathf.Atan(dy / dx) * Mathf.Rad2Deg;
         if(dx < 0)
         {
             a += 180;
