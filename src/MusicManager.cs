@@ -136,10 +136,10 @@ public class MusicManager : MonoBehaviour {
 		// Schedules the next 16-second block one second before the current one ends, alternating
 		// between the two menu sources so the new clip starts sample-accurately while the other
 		// still plays.
-		if (AudioSettings.dspTime + ((1.0)) >= nextEventTime) {
+		if (AudioSettings.dspTime + 1.0 >= nextEventTime) {
 			index ++;
 			channel = 1- channel;
-			menuSources[channel].clip = menuClips [index  % (menuClips.Length)];			
+			menuSources[channel].clip = menuClips [index  % menuClips.Length];			
 			menuSources[channel].PlayScheduled(nextEventTime);
 			nextEventTime+=16;
 		}
@@ -171,12 +171,12 @@ public class MusicManager : MonoBehaviour {
 		
 		menuSources[0].Stop();
 		menuSources[1].Stop();
-		menuSources[channel].clip = menuClips [index  % (menuClips.Length)];			
+		menuSources[channel].clip = menuClips [index  % menuClips.Length];			
 		menuSources[channel].PlayScheduled(nextEventTime);
 		
 		ToggleMenuSounds(1);
 		
-		nextEventTime+=16L;
+		nextEventTime+=16;
 		
 	}
 }
