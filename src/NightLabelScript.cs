@@ -39,7 +39,7 @@ public class NightLabelScript : MonoBehaviour {
 			image10.gameObject.SetActive(false);
 		}
 		
-		int x1 = (index - x100*100 - x10*10);
+		int x1 = index - x100*100 - x10*10;
 		// No modulo here, so sprites needs at least ten entries; x1 is always 0 to 9 for a
 		// non-negative index.
 		image1.sprite = sprites[x1];

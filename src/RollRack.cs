@@ -40,7 +40,7 @@ public class RollRack : MonoBehaviour
 		}
 
 		// Lower carts draw in front; a cart at y 90 gets order 17300.
-		spriteRenderer.sortingOrder = 20000 - 30 * (Mathf.FloorToInt (currentPos.y));
+		spriteRenderer.sortingOrder = 20000 - 30 * Mathf.FloorToInt (currentPos.y);
 
 		transform.localPosition = currentPos;
 

@@ -203,11 +203,11 @@ public class Zombie : PooledMonoBehaviour  {
 			fadeInAlpha = Mathf.Min(1, elapsedTime / fadeInTime);
 		}
 
-		Color col = (new Color(0.9f, 0.9f, 0.9f)) * fadeInAlpha * fadeInAlpha * fadeOutAlpha * (isClickable || state == State.dead ? 1 : 0.4f);
+		Color col = new Color(0.9f, 0.9f, 0.9f) * fadeInAlpha * fadeInAlpha * fadeOutAlpha * (isClickable || state == State.dead ? 1 : 0.4f);
 
 		// While fading in, brightness is capped at 0.4 grey so new arrivals stay dim.
 		if (col.r > 0.4 && fadeInAlpha < 1) {
-			col = (new Color(0.4f, 0.4f, 0.4f));
+			col = new Color(0.4f, 0.4f, 0.4f);
 		}
 
 		col.a = 1;
