@@ -45,7 +45,7 @@ public class FillRack : MonoBehaviour {
         // Reads the backing field directly, so loading does not save again.
         _shirtCount = PlayerPrefs.GetInt("shirtCount");
         if (shirtCount > 0) {
-            racks[rackIndex].shirtImage.fillAmount = (float)shirtCount / (float)maxRack;
+            racks[rackIndex].shirtImage.fillAmount = (float)shirtCount / maxRack;
             Vector2 pos = racks[rackIndex].shirtSprite.transform.localPosition;
             // Shifts the shirt sprite left in proportion to fill: 500 of 1000 on a 200-wide image
             // gives x = -100.
@@ -78,7 +78,7 @@ public class FillRack : MonoBehaviour {
         if (shirtCount >= maxRack) {
             racks[rackIndex].Blink();
             isFull = true;
-        };
+        }
     }
 
     void NewShirt() {
@@ -89,16 +89,14 @@ public class FillRack : MonoBehaviour {
         pos.x = -racks[rackIndex].shirtImage.rectTransform.sizeDelta.x * shirtCount / maxRack ;
         racks[rackIndex].shirtSprite.transform.localPosition = pos;
         shirt.Hide();
-        racks[rackIndex].shirtImage.fillAmount = (float)shirtCount / (float)maxRack;
+        racks[rackIndex].shirtImage.fillAmount = (float)shirtCount / maxRack;
     }
 
     Vector3 GetEndPos() {
         int n = Mathf.Min(shirtCount, maxRack);
-        Vector3 pos;
         // Later shirts land further left: n = 1 gives width / 2 * 0.3; each further shirt moves it
         // width / 1000 * 0.3 to the left.
-        pos = Vector3.right * (width / 2 - (n - 1) * (width / maxRack)) * 0.3f;
-        return pos + Vector3.down * 7;
+        return Vector3.right * (width / 2 - (n - 1) * (width / maxRack)) * 0.3f + Vector3.down * 7;
     }
 
     public void MoveRack(){        
