@@ -161,15 +161,15 @@ public static class Scene
 
         // The shop floor: sky, back wall with doors (z 750), carts, racks, roll cart, cleaner, clerk.
         var sky = Single<TimeScript>(g);
-        Transform k2 = sky.transform;
+        Transform skyTransform = sky.transform;
         sky.skyRenderer = Add<SpriteRenderer>(sky.gameObject);
         Add<SortingLayer>(sky.gameObject);
-        sky.rotationObject = Obj("SkyRotation", k2).transform;
+        sky.rotationObject = Obj("SkyRotation", skyTransform).transform;
         sky.moonTarget = Obj("MoonTarget", sky.rotationObject, 0, 600).transform;
         sky.sunTarget = Obj("SunTarget", sky.rotationObject, 0, -600).transform;
-        sky.moon = SR("Moon", k2).transform;
-        sky.sun = SR("Sun", k2).transform;
-        sky.stars = new[] { SR("Star1", k2, -300, 1000), SR("Star2", k2, 100, 1050), SR("Star3", k2, 350, 980) };
+        sky.moon = SR("Moon", skyTransform).transform;
+        sky.sun = SR("Sun", skyTransform).transform;
+        sky.stars = new[] { SR("Star1", skyTransform, -300, 1000), SR("Star2", skyTransform, 100, 1050), SR("Star3", skyTransform, 350, 980) };
         sky.audioSource = Src(sky.gameObject);
         sky.dayColors = new Gradient();
         sky.dayColors.SetKeys(new[] { new GradientColorKey(Rgb(0x101830, 1), 0), new GradientColorKey(Rgb(0xF08848, 1), 0.5f),
