@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-/// <summary>Jobs 1, 2, 11 and 15: the title, a first play, the settings and test mode.</summary>
+/// <summary>The title, a first play, the settings and test mode.</summary>
 public class TitleTests
 {
     static MainScript Main => MainScript.instance;
